@@ -218,18 +218,9 @@ namespace Jewles
     }
     private bool SimulateTurn(Turn t)
     {
-      var has = false;
-
       Switch(t.From, t.To);
-      if (t.To.X - 1 >= 0 && CheckGroups(t.To.X - 1, t.To.Y).Length > 0)
-        has = true;
-      if(!has && t.To.Y - 1 >= 0 && CheckGroups(t.To.X, t.To.Y - 1).Length > 0)
-        has = true;
-      if (!has && t.To.X + 1 < 8 && CheckGroups(t.To.X + 1, t.To.Y).Length > 0)
-        has = true;
-      if(!has && t.To.Y + 1 < 8 && CheckGroups(t.To.X, t.To.Y + 1).Length > 0)
-        has = true;
-      
+      var has = FindGroups().Length > 0;
+
       Switch(t.From, t.To); // Switch back
 
       return has;
