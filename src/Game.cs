@@ -53,6 +53,10 @@ namespace Jewles
 
     public bool Turn(Point from, Point to)
     {
+      CheckTime();
+      if (Status != Statuses.Playing)
+        return false;
+
       Field.Switch(from, to);
       var groups = new List<GemGroup>(Field.FindGroups());
 

@@ -90,6 +90,10 @@ namespace Jewles.Tests
       var unlimited = new Game(limited.Field);
       Thread.Sleep(100);
 
+      var hint = limited.Field.GetHint();
+      Assert.False(limited.Turn(hint.From, hint.To));
+      Assert.Equal(0, limited.Points);
+
       limited.CheckTime();
       unlimited.CheckTime();
 
