@@ -118,7 +118,7 @@ namespace Jewles
       return _brushes[(byte) g];
     }
     
-    private void MouseClick(object sender, MouseEventArgs e)
+    private void canvas_MouseClick(object sender, MouseEventArgs e)
     {
       _hint = new Turn();
 
@@ -210,7 +210,7 @@ namespace Jewles
       this.canvas.Size = new System.Drawing.Size(200, 100);
       this.canvas.TabIndex = 0;
       this.canvas.Paint += new System.Windows.Forms.PaintEventHandler(this.canvas_Paint);
-      this.canvas.MouseClick += new System.Windows.Forms.MouseEventHandler(this.MouseClick);
+      this.canvas.MouseClick += new System.Windows.Forms.MouseEventHandler(this.canvas_MouseClick);
       // 
       // scoreLbl
       // 
