@@ -36,7 +36,7 @@ namespace Jewles
         _r = new Random();
         _cols = new Gems[8, 1];
         for (var i = 0; i < 8; i++)
-          _cols[i, 0] = (Gems) (byte) (_r.Next(6) + 1);
+          _cols[i, 0] = (Gems) (_r.Next(6) + 1);
       }
 
       public Gems GetGem(int c)
@@ -49,7 +49,7 @@ namespace Jewles
         }
 
         var gem = _cols[c, 0];
-        _cols[c, 0] = (Gems) (byte) (_r.Next(6) + 1);
+        _cols[c, 0] = (Gems) (_r.Next(6) + 1);
         return gem;
       }
 
@@ -113,7 +113,7 @@ namespace Jewles
           if (n < 1 || n > 6)
             throw new FileLoadException("Numbers must be in range from 1 to 6!");
 
-          _field[j, i] = (Gems) (byte) n;
+          _field[j, i] = (Gems) n;
         }
       }
 
@@ -137,7 +137,7 @@ namespace Jewles
           if (n < 1 || n > 6)
             throw new FileLoadException("Numbers must be in range from 1 to 6!");
 
-          peekCols[i, j] = (Gems) (byte) n;
+          peekCols[i, j] = (Gems) n;
         }
       }
 
