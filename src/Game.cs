@@ -14,7 +14,7 @@ namespace Jewles
 
     private readonly int _end = -1;
 
-    public bool Time => _end != -1;
+    public bool HasTimeLimit => _end != -1;
 
     public TimeSpan RemainingTime
     {
@@ -47,7 +47,7 @@ namespace Jewles
 
     public void CheckTime()
     {
-      if (Time && _end < Environment.TickCount)
+      if (HasTimeLimit && _end < Environment.TickCount)
         Status = Statuses.TimeUp;
     }
 

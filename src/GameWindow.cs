@@ -151,7 +151,7 @@ namespace Jewles
     private void SetLabels()
     {
       scoreLbl.Text = $"Score:{Environment.NewLine} {_g.Points}";
-      if (!_g.Time)
+      if (!_g.HasTimeLimit)
         timeLbl.Text = $"Remaining time:{Environment.NewLine} No time limit!";
       else if (_g.RemainingTime.ToString("g").StartsWith("-"))
         timeLbl.Text = $"Remaining time:{Environment.NewLine} Time is up!";

@@ -98,7 +98,7 @@ namespace Jewles.Tests
       unlimited.CheckTime();
 
       Assert.Equal(Game.Statuses.TimeUp, limited.Status);
-      Assert.False(unlimited.Time);
+      Assert.False(unlimited.HasTimeLimit);
       Assert.Equal(Game.Statuses.Playing, unlimited.Status);
     }
 
