@@ -8,7 +8,7 @@ namespace Jewles
   internal sealed class Game
   {
     public readonly GameField Field;
-    private readonly int _bgn;
+    private readonly int _begin;
 
     public int Points { get; private set; } = 0;
 
@@ -41,8 +41,8 @@ namespace Jewles
     public Game(GameField gf, TimeSpan time)
     {
       Field = gf;
-      _bgn = Environment.TickCount;
-      _end = _bgn + (int) time.TotalMilliseconds;
+      _begin = Environment.TickCount;
+      _end = _begin + (int) time.TotalMilliseconds;
     }
 
     public void CheckTime()
